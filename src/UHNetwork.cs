@@ -39,14 +39,15 @@ namespace RaldaVo
         }
 
         /// <summary>
-        /// Rereads key, device id and session id on every request, so a new session id applies at
-        /// once.
+        /// Rereads key, device id, session id and the config's server type on every request, so a
+        /// new session id applies at once.
         /// </summary>
         public void init()
         {
 			api_key = UHDataManager.Get.configSO.GetApiKey();
 			deviceId = UHDataManager.Get.deviceInfo.device_Id;
 			uuid = UHDataManager.Get.sessionInfo.session_Id;
+			isDevMode = UHDataManager.Get.isDevServer;
         }
 
         /// <summary>

@@ -250,7 +250,7 @@ namespace RaldaVo
 		{
 			if (res.status == "OK")
 			{
-				UHDataManager.Get.AddScreenShot(lastSendObjectFileName);
+				UHDataManager.Get.AddObjectImage(lastSendObjectFileName);
 			}
 
 

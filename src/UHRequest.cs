@@ -12,5 +12,10 @@ namespace RaldaVo
         public REQEST_TYPE RequestType;
 
         public UHRequest() {}
+
+        public string GetJsonString()
+        {
+            return UHUtil.GetJsonString(this);
+        }
     }
 }

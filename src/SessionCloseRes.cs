@@ -1,0 +1,9 @@
+using System;
+
+namespace RaldaVo
+{
+    [Serializable]
+    public class SessionCloseRes : UHResponse
+    {
+    }
+}

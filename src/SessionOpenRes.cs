@@ -1,0 +1,10 @@
+using System;
+
+namespace RaldaVo
+{
+    [Serializable]
+    public class SessionOpenRes : UHResponse
+    {
+        public string transportMethod;
+    }
+}

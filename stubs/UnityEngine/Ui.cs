@@ -1,0 +1,89 @@
+// Plain stand-in for the Unity engine's UnityEngine API (Unity is the host and is not rebuilt),
+// used to build and run the SDK outside Unity.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0, T1>(T0 a, T1 b);
+
+    public class UnityEvent
+    {
+        private readonly List<UnityAction> persistent = new List<UnityAction>();
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+
+        // Stand-in for the editor's inspector wiring: a persistent listener known by its method name.
+        public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
+        public int GetPersistentEventCount() { return persistent.Count; }
+        public string GetPersistentMethodName(int index) { return persistent[index].Method.Name; }
+
+        public void Invoke()
+        {
+            List<UnityAction> calls = new List<UnityAction>(persistent);
+            calls.AddRange(listeners);
+            foreach (UnityAction a in calls)
+                if (a != null) a();
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour { }
+
+    public class Image : Graphic { }
+
+    public class Text : Graphic { public string text; }
+
+    public class Button : Behaviour
+    {
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        public class ButtonClickedEvent : UnityEvent { }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : MonoBehaviour { }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        private readonly string sceneName;
+        internal Scene(string name) { sceneName = name; }
+        public string name { get { return sceneName; } }
+    }
+
+    public enum LoadSceneMode { Single, Additive }
+
+    public static class SceneManager
+    {
+        private static Scene active = new Scene("Main");
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static Scene GetActiveScene() { return active; }
+
+        public static void LoadScene(string sceneName)
+        {
+            Scene old = active;
+            active = new Scene(sceneName);
+            UnityAction<Scene, LoadSceneMode> loaded = sceneLoaded;
+            if (loaded != null) loaded(active, LoadSceneMode.Single);
+            UnityAction<Scene, Scene> changed = activeSceneChanged;
+            if (changed != null) changed(old, active);
+        }
+
+        internal static void ResetState()
+        {
+            active = new Scene("Main");
+            activeSceneChanged = null;
+            sceneLoaded = null;
+        }
+    }
+}
