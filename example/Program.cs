@@ -86,23 +86,25 @@ namespace RaldaVoExample
         }
 
         /// <summary>
-        /// The menu scene: a full-screen canvas with two buttons and a title, which the game makes
-        /// known to the SDK with a UHCanvasEnableChecker.
+        /// The menu scene: a full-screen canvas with a title and, in a plain panel, two buttons.
+        /// The game makes the canvas known to the SDK with a UHCanvasEnableChecker.
         /// </summary>
-        static void BuildMenuScene()
+        public static GameObject BuildMenuScene()
         {
             GameObject canvas = NewUIObject("MainMenu", null, 640, 360, Screen.width, Screen.height);
             canvas.AddComponent<Canvas>();
             GameMenu menu = canvas.AddComponent<GameMenu>();
             NewUIObject("Title", canvas, 640, 600, 600, 80).AddComponent<Text>().text = "Example Game";
-            AddButton(canvas, "StartButton", 400, "Start").AddPersistentListener(menu.OnStartClicked);
-            AddButton(canvas, "OptionsButton", 300, "Options").AddPersistentListener(menu.OnOptionsClicked);
+            GameObject panel = NewUIObject("Panel", canvas, 640, 350, 400, 200);
+            AddButton(panel, "StartButton", 400, "Start").AddPersistentListener(menu.OnStartClicked);
+            AddButton(panel, "OptionsButton", 300, "Options").AddPersistentListener(menu.OnOptionsClicked);
             canvas.AddComponent<UHCanvasEnableChecker>();
+            return canvas;
         }
 
-        static Button.ButtonClickedEvent AddButton(GameObject canvas, string name, float y, string label)
+        static Button.ButtonClickedEvent AddButton(GameObject parent, string name, float y, string label)
         {
-            GameObject button = NewUIObject(name, canvas, 640, y, 200, 60);
+            GameObject button = NewUIObject(name, parent, 640, y, 200, 60);
             button.AddComponent<Image>();
             NewUIObject("Label", button, 640, y, 200, 60).AddComponent<Text>().text = label;
             return button.AddComponent<Button>().onClick;
@@ -118,19 +120,19 @@ namespace RaldaVoExample
             return o;
         }
 
-        static void Tap(float x, float y)
+        public static void Tap(float x, float y)
         {
             Press(x, y);
             Release(x, y);
         }
 
-        static void Press(float x, float y)
+        public static void Press(float x, float y)
         {
             Input.SetPointer(true, new Vector2(x, y));
             Frames(0.05f, null);
         }
 
-        static void Release(float x, float y)
+        public static void Release(float x, float y)
         {
             Input.SetPointer(false, new Vector2(x, y));
             Frames(0.05f, null);
@@ -139,7 +141,7 @@ namespace RaldaVoExample
         /// <summary>
         /// Runs frames of about 16 ms for the given seconds, or until done says so.
         /// </summary>
-        static void Frames(float seconds, Func<bool> done)
+        public static void Frames(float seconds, Func<bool> done)
         {
             DateTime end = DateTime.UtcNow.AddSeconds(Math.Min(seconds, 86400));
             while (DateTime.UtcNow < end && !EngineLoop.HasQuit && (done == null || !done()))
