@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName) { return default(T); }
         public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-        public void CallStatic(string methodName, params object[] args) { }
         public void Dispose() { }
     }
 

@@ -93,7 +93,6 @@ namespace UnityEngine
         [ThreadStatic] private static bool dispatching;
 
         public static void Log(object message) { Write(Text(message), "", LogType.Log); }
-        public static void LogWarning(object message) { Write(Text(message), "", LogType.Warning); }
         public static void LogError(object message) { Write(Text(message), "", LogType.Error); }
 
         public static void LogException(Exception e)
@@ -106,8 +105,7 @@ namespace UnityEngine
 
         private static void Write(string condition, string stackTrace, LogType type)
         {
-            string prefix = type == LogType.Error ? "[Error] " : type == LogType.Warning ? "[Warning] "
-                : type == LogType.Exception ? "[Exception] " : type == LogType.Assert ? "[Assert] " : "";
+            string prefix = type == LogType.Error ? "[Error] " : type == LogType.Exception ? "[Exception] " : "";
             Console.Out.WriteLine(prefix + condition);
             if (dispatching) return;
             Application.LogCallback handlers = Application.LogHandlers;
@@ -162,8 +160,6 @@ namespace UnityEngine
                 File.WriteAllText(FilePath, sb.ToString());
             }
         }
-
-        public static void Save() { }
     }
 
     public static class Input
@@ -174,7 +170,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
-        public static bool GetMouseButton(int button) { return button == 0 && pressed; }
 
         // Host side: the desired pointer state for the next frame.
         public static void SetPointer(bool pressed, Vector2 position)

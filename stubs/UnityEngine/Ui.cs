@@ -13,21 +13,10 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         private readonly List<UnityAction> persistent = new List<UnityAction>();
-        private readonly List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-
         // Stand-in for the editor's inspector wiring: a persistent listener known by its method name.
         public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
         public int GetPersistentEventCount() { return persistent.Count; }
         public string GetPersistentMethodName(int index) { return persistent[index].Method.Name; }
-
-        public void Invoke()
-        {
-            List<UnityAction> calls = new List<UnityAction>(persistent);
-            calls.AddRange(listeners);
-            foreach (UnityAction a in calls)
-                if (a != null) a();
-        }
     }
 }
 
@@ -68,16 +57,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, Scene> activeSceneChanged;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static Scene GetActiveScene() { return active; }
-
-        public static void LoadScene(string sceneName)
-        {
-            Scene old = active;
-            active = new Scene(sceneName);
-            UnityAction<Scene, LoadSceneMode> loaded = sceneLoaded;
-            if (loaded != null) loaded(active, LoadSceneMode.Single);
-            UnityAction<Scene, Scene> changed = activeSceneChanged;
-            if (changed != null) changed(old, active);
-        }
 
         internal static void ResetState()
         {
