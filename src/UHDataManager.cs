@@ -79,14 +79,21 @@ namespace RaldaVo
         {
             instance = this;
 
-            // These handlers are added on every Awake and never removed. A second instance would
-            // therefore add a second set of callbacks.
+            // These handlers are added on every Awake and removed in OnDestroy. A second live
+            // instance therefore adds a second set of callbacks.
             SceneManager.activeSceneChanged += OnSceneChanged;
             SceneManager.sceneLoaded        += OnLevelFinishedLoading;
 
             // Every Unity log message passes through here, and SetCrashData keeps only
             // LogType.Exception. UHLog output comes back through this handler too.
             Application.logMessageReceived += HandleException;
+        }
+
+        private void OnDestroy()
+        {
+            SceneManager.activeSceneChanged -= OnSceneChanged;
+            SceneManager.sceneLoaded        -= OnLevelFinishedLoading;
+            Application.logMessageReceived -= HandleException;
         }
 
         void HandleException(string condition, string stackTrace, LogType type)
@@ -170,7 +177,9 @@ namespace RaldaVo
 		                                    // divided by the scale. A value of -1 means the extra
 		                                    // was missing.
 		                                    level = batteryStatus.Call<int>("getIntExtra","level", -1);
-		                                    isCharging = batteryStatus.Call<bool>("getBooleanExtra", "isCharging", false);
+		                                    // Status 2 is BATTERY_STATUS_CHARGING and 5 BATTERY_STATUS_FULL.
+		                                    int status = batteryStatus.Call<int>("getIntExtra", "status", -1);
+		                                    isCharging = status == 2 || status == 5;
 		                                }
 		                            }
 		                        }
@@ -245,13 +254,13 @@ namespace RaldaVo
 
         /// <summary>
         /// Marks user info as in use for later session requests. The user id is SHA-256 hashed
-        /// before it is kept in memory or written to disk.
+        /// before it is logged, kept in memory or written to disk.
         /// </summary>
         public void SetUserInfo(string mUserId, int mUserType, int mGender, int mAge)
         {
             Use_UserInfo = true;
-            UHLog.Log("SetUserInfo : {0} / {1} / {2} / {3}", mUserId, mUserType, mGender, mAge);
             mUserId = UHUtil.getHashSha256(mUserId);
+            UHLog.Log("SetUserInfo : {0} / {1} / {2} / {3}", mUserId, mUserType, mGender, mAge);
             this.userInfo = new UserInfo
             {
                 userId = mUserId,
@@ -364,7 +373,7 @@ namespace RaldaVo
 
         /// <summary>
         /// Records the screen names and object ids that the server returns. The add methods skip
-        /// duplicates. A null objectInfos list on any screen object throws.
+        /// duplicates; a screen object without an object list adds none.
         /// </summary>
         public void SetScreenshotList(GetScreenshotListRes res)
         {
@@ -385,6 +394,7 @@ namespace RaldaVo
                 ScreenInfo[] list = res.screenObjectList;
                 foreach (ScreenInfo sInfo in list)
                 {
+                    if (sInfo.objectInfos == null) continue;
                     for (int i = 0; i < sInfo.objectInfos.Count; i++)
                     {
                         string objectId = sInfo.objectInfos[i].objectId;

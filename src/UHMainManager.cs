@@ -56,10 +56,14 @@ namespace RaldaVo
 				}
 
 				SessionMgr.init();
-			}catch (Exception){
+			}catch (Exception e){
 				if(UHDataManager.Get.configSO == null)
 				{
 					Debug.Log("Setup Jalvavan config first. (Select : Editor Menu - Jalvavan - Jalvavan SDK)");
+				}
+				else
+				{
+					Debug.LogError(e);
 				}
 			}
 		}

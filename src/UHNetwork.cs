@@ -68,8 +68,7 @@ namespace RaldaVo
             UHLog.Log("[REQUEST] URL = {0}", url);
             UHLog.Log("[REQUEST]jsonStr = {0}", jsonStr);
 
-            // The body is encoded as ASCII, so characters outside ASCII become '?'.
-            IDisposable sub = ObservableWWW.Post(url, Encoding.ASCII.GetBytes(jsonStr), headers)
+            IDisposable sub = ObservableWWW.Post(url, Encoding.UTF8.GetBytes(jsonStr), headers)
                 .Subscribe(
                     result => SetResponse<T>(result, dele, req.RequestType),
                     // onError
@@ -99,9 +98,7 @@ namespace RaldaVo
 
 			WWWForm form = new WWWForm();
 			form.AddField("d", jsonStr);
-			// Compression runs on the ASCII bytes, so non-ASCII text is altered before
-			// compressing.
-			form.AddBinaryData("f", UHUtil.Compress(Encoding.ASCII.GetBytes(afString)), "session.dat", "JSON-gzip");
+			form.AddBinaryData("f", UHUtil.Compress(Encoding.UTF8.GetBytes(afString)), "session.dat", "JSON-gzip");
 
             yield return UHMainManager.Get.StartCoroutine(Post<T>(url, form, dele, req.RequestType));
         }
@@ -121,7 +118,7 @@ namespace RaldaVo
             UHLog.Log("[SERVICE] URL = {0}", url);
             UHLog.Log("[SERVICE] afString = {0}", afString);
 
-            UHAndroidConnector.Get.SetActionData(url, jsonStr, UHUtil.Compress(Encoding.ASCII.GetBytes(afString)));
+            UHAndroidConnector.Get.SetActionData(url, jsonStr, UHUtil.Compress(Encoding.UTF8.GetBytes(afString)));
             UHAndroidConnector.Get.InitTimer();
             yield return null;
         }
@@ -140,7 +137,7 @@ namespace RaldaVo
 
             WWWForm form = new WWWForm();
             form.AddField("d", jsonStr);
-            form.AddBinaryData("f", UHUtil.Compress(Encoding.ASCII.GetBytes(afString)), "session.dat", "JSON-gzip");
+            form.AddBinaryData("f", UHUtil.Compress(Encoding.UTF8.GetBytes(afString)), "session.dat", "JSON-gzip");
 
             yield return UHMainManager.Get.StartCoroutine(Post<T>(url, form, dele, req.RequestType));
             yield return null;
@@ -202,15 +199,15 @@ namespace RaldaVo
 
             yield return new WaitForSeconds(delay);
 
-          	// Saved so a failed post can be resent; a later post overwrites them, so a retry uses
-          	// the latest request.
-          	lastUrl = url;
-           	lastForm = form;
-
 			UnityEngine.Networking.UnityWebRequest www = UnityEngine.Networking.UnityWebRequest.Post(url, form);
 			www.downloadHandler = new UnityEngine.Networking.DownloadHandlerBuffer();
 			// Send is awaited before isError is read.
 			yield return www.Send();
+
+          	// Saved so a failed post can be resent; set after the send, with no yield before
+          	// SetResponse reads them, so a retry resends this request.
+          	lastUrl = url;
+           	lastForm = form;
 
            	bool isError = false;
             isError = www.isError;
@@ -265,8 +262,8 @@ namespace RaldaVo
 		}
 
         /// <summary>
-        /// Fills jsonStr only for the first five types; the others return the raw format or fixed
-        /// URL and leave jsonStr unchanged.
+        /// Fills jsonStr only for the first five types; the others leave it unchanged. The scroll
+        /// view format is returned raw, as no request carries its screen view history id.
         /// </summary>
         public string MakeURL(REQEST_TYPE type, UHRequest req, ref string jsonStr) 
         {
@@ -319,15 +316,15 @@ namespace RaldaVo
 
                 case REQEST_TYPE.SCREENSHOT_DOWNLOAD:
                     {
-                        return UHNetCommon.URLFormat_Screenshot_Download;
+                        return string.Format(UHNetCommon.URLFormat_Screenshot_Download, host, api_key);
                     }
                 case REQEST_TYPE.APPICON_UPLOAD:
                     {
-                        return UHNetCommon.URLFormat_Screenshot_Upload;
+                        return string.Format(UHNetCommon.URLFormat_AppIcon_Upload, host, api_key);
                     }
                 case REQEST_TYPE.SCREENSHOT_UPLOAD_BY_SESSION:
                     {
-                        return UHNetCommon.URLFormat_Screenshot_Upload_bySession;
+                        return string.Format(UHNetCommon.URLFormat_Screenshot_Upload_bySession, host, api_key, deviceId, uuid);
                     }
                 case REQEST_TYPE.SCREENSHOT_UPLOAD_BY_SCROLLVIEW:
                     {
@@ -335,7 +332,7 @@ namespace RaldaVo
                     }
                 case REQEST_TYPE.REFERRER_TRACKING:
                     {
-                        return UHNetCommon.URLFormat_Referrer_Tracking;
+                        return string.Format(UHNetCommon.URLFormat_Referrer_Tracking, host, api_key, deviceId);
                     }
 				case REQEST_TYPE.LINK_FORWARDING:
 					{

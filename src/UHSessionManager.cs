@@ -379,7 +379,7 @@ namespace RaldaVo
 				session_Id = System.Guid.NewGuid().ToString().Replace("-", ""),
 				session_Start_Time = UHTimeSystem.GetCurrentUnixTimestampMillis(),
 				locale = GetLocaleCode(),
-				timeZone_Offset = TimeZone.CurrentTimeZone.GetUtcOffset(System.DateTime.UtcNow).ToString(),
+				timeZone_Offset = TimeZone.CurrentTimeZone.GetUtcOffset(System.DateTime.Now).ToString(),
 				timeZone_Name = TimeZone.CurrentTimeZone.StandardName,
 				upTimeStart = UHTimeSystem.PassedTime,
 				deviceTime = UHTimeSystem.GetCurrentUnixTimestampMillis(),

@@ -128,5 +128,37 @@ namespace RaldaVo.Tests
                 Assert.Equal(2, game.Received("close").Count);
             }
         }
+
+        [Fact]
+        public void NonAsciiTextReachesTheServerIntact()
+        {
+            using (Game game = new Game(Game.UGUI_DEVELOP.Replace("2.0", "2.0 β")))
+            {
+                Assert.True(game.Start());
+                Debug.LogException(new IOException("Spielstand fehlt: Größe"));
+                Assert.True(game.Quit());
+
+                Assert.Equal("2.0 β", (string)game.Received("open").Single()["a"]["v"]);
+                JToken crash = Game.Entries((JArray)game.Received("close").Single()["f"], CRASH).Single()["d"];
+                Assert.Equal("IOException: Spielstand fehlt: Größe", (string)crash["m"]);
+            }
+        }
+
+        [Fact]
+        public void FailedPostRetriesItsOwnRequestWhenAnotherOverlapsIt()
+        {
+            using (Game game = new Game())
+            {
+                Assert.True(game.Start());
+                string status = null;
+                UHMainManager.Get.StartCoroutine(UHNetwork.Get.Post<UHResponse>("http://127.0.0.1:9", new WWWForm(),
+                    res => { status = res.status; return res; }, REQEST_TYPE.SESSION_CLOSE));
+                UHMainManager.Get.StartCoroutine(UHNetwork.Get.Post<UHResponse>(game.Url + "/v2/a/test-key/g", new WWWForm(),
+                    res => res, REQEST_TYPE.GET_SCREENSHOT_LIST));
+
+                Assert.True(game.Until(() => status != null));
+                Assert.Equal("FAIL", status);
+            }
+        }
     }
 }

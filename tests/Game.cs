@@ -23,6 +23,7 @@ namespace RaldaVo.Tests
     /// </summary>
     public class Game : IDisposable
     {
+        static readonly string machineTimeZone = Environment.GetEnvironmentVariable("TZ");
         public const string UGUI_DEVELOP = "{\"ui_type\":\"UGUI\",\"server_type\":\"DEVELOP\",\"app_version_name\":\"2.0\",\"api_key\":\"test-key\"}";
         public readonly List<string> Logs = new List<string>();
         public readonly string Root = Path.Combine(Path.GetTempPath(), "raldavo-" + Guid.NewGuid().ToString("N"));
@@ -108,6 +109,16 @@ namespace RaldaVo.Tests
             return flow.Where(e => (int)e["c"] == code).ToList();
         }
 
+        /// <summary>
+        /// Puts the machine in the given time zone, as a device abroad would be.
+        /// </summary>
+        public static void SetTimeZone(string name)
+        {
+            Environment.SetEnvironmentVariable("TZ", name);
+            TimeZoneInfo.ClearCachedData();
+            typeof(TimeZone).GetMethod("ResetTimeZone", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        }
+
         static int UnusedPort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
@@ -121,6 +132,7 @@ namespace RaldaVo.Tests
         {
             if (server != null) server.StopAsync().Wait();
             EngineLoop.Reset();
+            SetTimeZone(machineTimeZone);
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
     }

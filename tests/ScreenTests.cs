@@ -34,5 +34,22 @@ namespace RaldaVo.Tests
                 Assert.Equal(objects.Count, game.Uploads("objects"));
             }
         }
+
+        [Fact]
+        public void EveryUploadTypeWithAFormatGetsAFilledUrl()
+        {
+            using (Game game = new Game())
+            {
+                Assert.True(game.Start());
+                string json = "";
+                string app = game.Url + "/v2/a/test-key/";
+                string session = "s/" + UHDataManager.Get.deviceInfo.device_Id + "/" + UHDataManager.Get.sessionInfo.session_Id;
+                Assert.Equal(app + "i", UHNetwork.Get.MakeURL(REQEST_TYPE.APPICON_UPLOAD, null, ref json));
+                Assert.Equal(app + "g", UHNetwork.Get.MakeURL(REQEST_TYPE.SCREENSHOT_DOWNLOAD, null, ref json));
+                Assert.Equal(app + session + "/v", UHNetwork.Get.MakeURL(REQEST_TYPE.SCREENSHOT_UPLOAD_BY_SESSION, null, ref json));
+                Assert.Equal(app + "rf/" + UHDataManager.Get.deviceInfo.device_Id, UHNetwork.Get.MakeURL(REQEST_TYPE.REFERRER_TRACKING, null, ref json));
+                Assert.Equal("", json);
+            }
+        }
     }
 }

@@ -15,6 +15,7 @@ namespace RaldaVo.Tests
             {
                 Directory.CreateDirectory(Path.Combine(game.Root, "server", "test-key", "screens"));
                 File.WriteAllText(Path.Combine(game.Root, "server", "test-key", "screens", "Known.jpg"), "");
+                Game.SetTimeZone("Asia/Seoul");
 
                 Assert.True(game.Start());
                 JObject open = game.Received("open").Single();
@@ -22,6 +23,7 @@ namespace RaldaVo.Tests
                 Assert.Equal(UHDataManager.Get.sessionInfo.session_Id, (string)open["s"]["i"]);
                 Assert.Equal("test-key", (string)open["a"]["k"]);
                 Assert.Equal(1, (int)open["s"]["c"]);
+                Assert.Equal("09:00:00", (string)open["s"]["o"]);
                 Assert.Equal(JTokenType.Null, open["u"].Type);
                 Assert.Equal(4096, (int)Game.Flow()[0]["c"]);
                 Assert.True(UHGameDataSO.Get.lastSessionSucessTime > 0);
@@ -71,6 +73,18 @@ namespace RaldaVo.Tests
         }
 
         [Fact]
+        public void InitFailureWithAConfigIsLogged()
+        {
+            using (Game game = new Game())
+            {
+                File.WriteAllText(FilePath.BACKUP_FILE_PATH, "[{\"request\":");
+                UHMainManager.Get.init();
+                Assert.Equal(SDK_STATUS.LOADING, Constants.SdkStatus);
+                Assert.Contains(game.Logs, l => l.Contains("JsonSerializationException"));
+            }
+        }
+
+        [Fact]
         public void QuitSendsTheCloseWithItsActionFlowThenQuits()
         {
             using (Game game = new Game())
@@ -100,6 +114,7 @@ namespace RaldaVo.Tests
                 string xml = File.ReadAllText(FilePath.USERINFO_FILE_PATH);
                 Assert.Contains("i=\"" + hash + "\"", xml);
                 Assert.DoesNotContain("player-7", xml);
+                Assert.DoesNotContain(game.Logs, l => l.Contains("player-7"));
                 JToken user = game.Received("close").Single()["d"]["u"];
                 Assert.Equal(hash, (string)user["i"]);
                 Assert.Equal(33, (int)user["a"]);
