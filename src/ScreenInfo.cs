@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using JalvavanJson.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace RaldaVo
 {

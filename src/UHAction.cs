@@ -1,5 +1,5 @@
 using System;
-using JalvavanJson.Newtonsoft.Json;
+using Newtonsoft.Json;
 
 namespace RaldaVo
 {

@@ -255,7 +255,7 @@ namespace RaldaVo
 				resendCount = 0;
 				UHLog.Log("[Response] Type = {0}, Result = {1}", requestType, result);
 				// T is parsed from the body; SetResponse gets null when T is not a UHResponse.
-				T resT = JalvavanJson.Newtonsoft.Json.JsonConvert.DeserializeObject<T>(result.ToString());
+				T resT = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(result.ToString());
 				UHDataManager.Get.SetResponse(resT as UHResponse);
 				dele(resT);
 			}
@@ -356,10 +356,10 @@ namespace RaldaVo
         [Serializable]
         public class SessionCloseModel
         {
-            [JalvavanJson.Newtonsoft.Json.JsonPropertyAttribute(PropertyName = "d")]
+            [Newtonsoft.Json.JsonPropertyAttribute(PropertyName = "d")]
             public string jsonData;
 
-            [JalvavanJson.Newtonsoft.Json.JsonPropertyAttribute(PropertyName = "f")]
+            [Newtonsoft.Json.JsonPropertyAttribute(PropertyName = "f")]
             public string gzipData;
         }
 

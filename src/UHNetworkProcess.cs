@@ -4,7 +4,7 @@ using System.IO;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using JalvavanJson.Newtonsoft.Json;
+using Newtonsoft.Json;
 using JalvavanUnity;
 
 namespace RaldaVo

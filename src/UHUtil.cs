@@ -13,12 +13,12 @@ namespace RaldaVo
     {
         public static string GetJsonString(object obj)
         {
-            return JalvavanJson.Newtonsoft.Json.JsonConvert.SerializeObject(obj);
+            return Newtonsoft.Json.JsonConvert.SerializeObject(obj);
         }
 
         public static T ConvertToObject<T>(string jsonText)
         {
-            return JalvavanJson.Newtonsoft.Json.JsonConvert.DeserializeObject<T>(jsonText);
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(jsonText);
         }
 
         public static byte[] Compress(byte[] data)
