@@ -67,11 +67,9 @@ namespace RaldaVo
         {
             get
             {
-                bool b = false;
                 // This is false when no config is loaded, so a missing config never reports a
                 // develop server.
-                if (configSO != null && configSO.server_type.Equals(ServerType.DEVELOP)) b = true;
-                return b;
+                return configSO != null && configSO.server_type.Equals(ServerType.DEVELOP);
             }
         }
 

@@ -42,7 +42,7 @@ namespace RaldaVo
 				// The session and data managers share this GameObject. UHDataManager's Awake sets
 				// its static Get before initConfig runs.
 				SessionMgr = gameObject.AddComponent<UHSessionManager>();
-				UHDataManager dataMgr = gameObject.AddComponent<UHDataManager>();
+				gameObject.AddComponent<UHDataManager>();
 
 				Constants.SdkStatus = SDK_STATUS.LOADING;
 

@@ -68,7 +68,7 @@ namespace RaldaVo
             UHLog.Log("[REQUEST] URL = {0}", url);
             UHLog.Log("[REQUEST]jsonStr = {0}", jsonStr);
 
-            IDisposable sub = ObservableWWW.Post(url, Encoding.UTF8.GetBytes(jsonStr), headers)
+            ObservableWWW.Post(url, Encoding.UTF8.GetBytes(jsonStr), headers)
                 .Subscribe(
                     result => SetResponse<T>(result, dele, req.RequestType),
                     // onError
@@ -209,8 +209,7 @@ namespace RaldaVo
           	lastUrl = url;
            	lastForm = form;
 
-           	bool isError = false;
-            isError = www.isError;
+           	bool isError = www.isError;
 
 			if(isError) 
 			{
@@ -247,7 +246,7 @@ namespace RaldaVo
 					UHDataManager.Get.SetResponse(res);
 
 					// Convert.ChangeType needs T to be compatible with UHResponse, or it throws.
-					T resT = (T)Convert.ChangeType((object)res, typeof(T));
+					T resT = (T)Convert.ChangeType(res, typeof(T));
 					dele(resT);
 				}	 
 			}else{
@@ -255,7 +254,7 @@ namespace RaldaVo
 				resendCount = 0;
 				UHLog.Log("[Response] Type = {0}, Result = {1}", requestType, result);
 				// T is parsed from the body; SetResponse gets null when T is not a UHResponse.
-				T resT = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(result.ToString());
+				T resT = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(result);
 				UHDataManager.Get.SetResponse(resT as UHResponse);
 				dele(resT);
 			}
@@ -300,16 +299,14 @@ namespace RaldaVo
                 case REQEST_TYPE.SCREENSHOT_UPLOAD:
                     {
                         SendScreenShotReq data = req as SendScreenShotReq;
-                        string url = string.Format(UHNetCommon.URLFormat_Screenshot_Upload, host, api_key);
-                        rawUrl = url;
+                        rawUrl = string.Format(UHNetCommon.URLFormat_Screenshot_Upload, host, api_key);
                         jsonStr = data.GetJsonString();
                         return rawUrl;
                     }
 				case REQEST_TYPE.OBJECT_INFO_UPLOAD:
 					{
 						SendObjectImageReq data = req as SendObjectImageReq;
-						string url = string.Format(UHNetCommon.URLFormat_ObjectInfo_Upload, host, api_key);
-						rawUrl = url;
+						rawUrl = string.Format(UHNetCommon.URLFormat_ObjectInfo_Upload, host, api_key);
 						jsonStr = data.GetJsonString();
 						return rawUrl;
                     }

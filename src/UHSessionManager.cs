@@ -428,8 +428,7 @@ namespace RaldaVo
 			try{
 				IntPtr cls = AndroidJNI.FindClass("android.os.Build$VERSION");
 				IntPtr fieldId = AndroidJNI.GetStaticFieldID(cls, "RELEASE", "Ljava/lang/String;");
-				string ver = AndroidJNI.GetStaticStringField (cls, fieldId);
-				return ver;
+				return AndroidJNI.GetStaticStringField (cls, fieldId);
 			}catch(Exception e)
 			{
 				UHLog.Log(e.StackTrace);
