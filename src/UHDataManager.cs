@@ -320,15 +320,13 @@ namespace RaldaVo
         {
             // This maps the ScreenOrientation value to 1 for portrait and 2 for landscape. Unknown
             // or auto orientation falls back to 1.
-            int orientation = (int)Screen.orientation;
-
-            switch(orientation)
+            switch(Screen.orientation)
             {
-                case 1 : // Portrait
-                case 2 : // Portrait Upside Down
+                case ScreenOrientation.Portrait :
+                case ScreenOrientation.PortraitUpsideDown :
                     return 1;
-                case 3 : // Landscape Left
-                case 4 : // Landscape Right
+                case ScreenOrientation.LandscapeLeft :
+                case ScreenOrientation.LandscapeRight :
                     return 2;
                 default:
                     return 1;
