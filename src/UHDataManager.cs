@@ -112,13 +112,13 @@ namespace RaldaVo
                 crashData.ExceptionType = condition;
                 crashData.process = Process.GetProcesses().Length;
 
-                DriveInfo[] driver = DriveInfo.GetDrives();
-                if(driver.Length > 0)
+                DriveInfo[] drives = DriveInfo.GetDrives();
+                if(drives.Length > 0)
                 {
                     // Only the first drive reported by DriveInfo is sampled. Disk fields keep
                     // their defaults when no drive is listed.
-                    crashData.freeDisk = driver[0].AvailableFreeSpace;
-                    crashData.totalDisk = driver[0].TotalSize;
+                    crashData.freeDisk = drives[0].AvailableFreeSpace;
+                    crashData.totalDisk = drives[0].TotalSize;
                 }
 
                 long memoryAvail = 0;
